@@ -5,6 +5,18 @@ using Telbetec.Translations;
 
 namespace Telbetec.JournalAnalyserHU
 {
+    static class Program
+    {
+        /// <summary>
+        /// The arguments are paths of journal files or folders to open.
+        /// </summary>
+        [STAThread]
+        static void Main(string[] args)
+        {
+            Application.Run(new MainForm(args));
+        }
+    }
+
     /// <summary>
     /// Carries whatever part of a receipt had been rebuilt before the failure, so the caller can
     /// still show it next to the localized error message.

@@ -8,7 +8,7 @@ namespace Telbetec.Translations
 		/// <summary>
 		/// The display name is looked up once, when the attribute is created.
 		/// </summary>
-		public DisplayTranslationNameAttribute(string translationName) : base(MyLang.Language[translationName])
+		public DisplayTranslationNameAttribute(string name) : base(MyLang.Language[name])
 		{
 		}
 	}

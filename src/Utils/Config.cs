@@ -54,6 +54,13 @@ namespace Telbetec.Utils
   }
 
   /// <summary>
+  /// Read-only named values that can be listed
+  /// </summary>
+  internal interface IMyValues : IMySubst, IEnumerable<KeyValuePair<string, string>>
+  {
+  }
+
+  /// <summary>
   /// Text parser - support try *[KEY] as value of [KEY]
   /// </summary>
   internal interface IMySubst

@@ -22,7 +22,7 @@ namespace Telbetec.Utils
             {
                 throw new ArgumentException("Config already exists. Can not create new configuration file!");
             }
-            return PrgCfg = new RWCfg();
+            return (RWCfg)(PrgCfg = new RWCfg());
         }
 
         public static RWCfg EditConfigurationFile()

@@ -1,22 +1,265 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
 using System.Windows.Forms;
 using Telbetec.About;
+using Telbetec.FCU_Production;
+using Telbetec.JournalAnalyserHU.JrnData;
 using Telbetec.Translations;
+using Telbetec.Utils;
 
 namespace Telbetec.JournalAnalyserHU
 {
 	internal partial class MainForm : Form
 	{
 		/// <summary>
+		/// Configuration key of the folder opened last.
+		/// </summary>
+		private const string LastFolderKey = "LastFolder";
+
+		/// <summary>
 		/// Paths of journal files or folders given on the command line.
 		/// </summary>
 		private readonly string[] paths;
+
+		/// <summary>
+		/// The documents of the journals opened last, in the order of the list.
+		/// </summary>
+		private IList<IJrnItemsList> documents;
 
 		public MainForm(string[] paths)
 		{
 			this.InitializeComponent();
 			this.paths = paths;
 			this.Text = MyLang.ApplicationName;
+			Translate(this);
+			SetColumns(this.documentList, typeof(IJrnItemsList));
+			SetColumns(this.itemsGrid, typeof(IReceiptItem));
+			SetColumns(this.dataGrid, typeof(INamedValue));
+		}
+
+		/// <summary>
+		/// The folder opened last, kept in the program's configuration file.
+		/// </summary>
+		internal static string LastFolder
+		{
+			get
+			{
+				return MyCfg.ExistPrgCfg ? MyCfg.PrgCfg.GetPath(LastFolderKey, MyCfg.ePathMode.MyDocPath, MyCfg.ePathMode.MyDocPath) : null;
+			}
+			set
+			{
+				var cfg = RWCfg.EditConfigurationFile();
+				cfg.SetPath(LastFolderKey, value);
+				_ = cfg.Save();
+			}
+		}
+
+		/// <summary>
+		/// Passes every control and menu item below parent through MyLang.Translate under its name.
+		/// </summary>
+		internal static void Translate(Control parent)
+		{
+			foreach (Control control in parent.Controls)
+			{
+				// Inner parts, such as a split container's panels, have no name to translate, and
+				// the language file refuses an empty key.
+				if (!string.IsNullOrEmpty(control.Name))
+				{
+					MyLang.Translate(control, control.Name);
+				}
+				Translate(control);
+				if (control is ToolStrip strip)
+				{
+					Translate(strip.Items);
+				}
+			}
+		}
+
+		private static void Translate(ToolStripItemCollection items)
+		{
+			foreach (ToolStripItem item in items)
+			{
+				if (!string.IsNullOrEmpty(item.Name))
+				{
+					MyLang.Translate(item, item.Name);
+				}
+				if (item is ToolStripMenuItem menu)
+				{
+					Translate(menu.DropDownItems);
+				}
+			}
+		}
+
+		/// <summary>
+		/// One column for each browsable property of the row type, headed by its display name. List
+		/// properties, such as the document's Data, get no column.
+		/// </summary>
+		private static void SetColumns(DataGridView grid, Type rowType)
+		{
+			foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(rowType))
+			{
+				if (property.IsBrowsable && !typeof(IList).IsAssignableFrom(property.PropertyType))
+				{
+					_ = grid.Columns.Add(new DataGridViewTextBoxColumn
+					{
+						Name = property.Name,
+						HeaderText = property.DisplayName,
+						ValueType = property.PropertyType,
+						Tag = property,
+					});
+				}
+			}
+		}
+
+		/// <summary>
+		/// Fills the grid with one row for each object, read through the columns' properties.
+		/// </summary>
+		private static void Fill(DataGridView grid, IEnumerable objects)
+		{
+			var rows = new List<DataGridViewRow>();
+			foreach (var value in objects)
+			{
+				var row = new DataGridViewRow();
+				var cells = new object[grid.Columns.Count];
+				for (var i = 0; i < cells.Length; i++)
+				{
+					cells[i] = ((PropertyDescriptor)grid.Columns[i].Tag).GetValue(value);
+				}
+				row.CreateCells(grid, cells);
+				rows.Add(row);
+			}
+			grid.Rows.Clear();
+			grid.Rows.AddRange(rows.ToArray());
+		}
+
+		/// <summary>
+		/// Loads the journal files, and every *.xml file of the folders, into a new JournalData and
+		/// lists its documents. A file that cannot be loaded is reported, and the others still load.
+		/// </summary>
+		internal void LoadJournals(string[] paths)
+		{
+			var files = new List<string>();
+			foreach (var path in paths)
+			{
+				if (Directory.Exists(path))
+				{
+					files.AddRange(Directory.GetFiles(path, "*.xml"));
+				}
+				else
+				{
+					files.Add(path);
+				}
+			}
+			var journal = new JournalData();
+			var progress = new ProgressDlg(this);
+			progress.ClearAbort();
+			foreach (var file in files)
+			{
+				if (progress.Aborted)
+				{
+					break;
+				}
+				progress.Start(true, string.Format(MyLang.Progress, Path.GetFileName(file)), files.Count);
+				try
+				{
+					journal.LoadFile(file);
+				}
+				catch (Exception ex)
+				{
+					progress.Result(string.Format("{0}: {1}", Path.GetFileName(file), ex.Message), true);
+				}
+				progress.Next();
+			}
+			progress.Finished();
+			this.documents = journal.GetList();
+			Fill(this.documentList, this.documents);
+		}
+
+		private void MainForm_Shown(object sender, EventArgs e)
+		{
+			if ((this.paths != null) && (this.paths.Length > 0))
+			{
+				_ = new CrossThreadInvoker(TimeSpan.FromMilliseconds(100), this, new MethodInvoker(() => this.LoadJournals(this.paths)));
+			}
+		}
+
+		private void OpenFiles_Click(object sender, EventArgs e)
+		{
+			using (var dialog = new OpenFileDialog())
+			{
+				dialog.Multiselect = true;
+				dialog.Filter = string.Format("{0} (*.xml)|*.xml", MyLang.JournalFiles);
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					this.LoadJournals(dialog.FileNames);
+				}
+			}
+		}
+
+		private void OpenFolder_Click(object sender, EventArgs e)
+		{
+			using (var dialog = new FolderBrowserDialog())
+			{
+				dialog.Description = MyLang.SelectFolder;
+				dialog.SelectedPath = LastFolder;
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					LastFolder = dialog.SelectedPath;
+					this.LoadJournals(new[] { dialog.SelectedPath });
+				}
+			}
+		}
+
+		/// <summary>
+		/// Shows the current document's details, its item rows and named values, and its receipt
+		/// text.
+		/// </summary>
+		private void DocumentList_CurrentCellChanged(object sender, EventArgs e)
+		{
+			var row = this.documentList.CurrentRow;
+			if ((row == null) || (this.documents == null) || (row.Index >= this.documents.Count))
+			{
+				return;
+			}
+			var document = this.documents[row.Index];
+			this.details.SelectedObject = document.GetDetails();
+			var items = new List<object>();
+			var values = new List<object>();
+			var data = document.Data;
+			if (data != null)
+			{
+				foreach (var value in data)
+				{
+					if (value is IReceiptItem)
+					{
+						items.Add(value);
+					}
+					else if (value is INamedValue)
+					{
+						values.Add(value);
+					}
+				}
+			}
+			Fill(this.itemsGrid, items);
+			Fill(this.dataGrid, values);
+			string receipt;
+			string error = null;
+			try
+			{
+				receipt = document.GetReceipt();
+			}
+			catch (Exception ex)
+			{
+				// A GetReceiptException carries the part of the receipt rebuilt before the failure.
+				receipt = (ex as GetReceiptException)?.ReceiptText;
+				error = ex.Message;
+			}
+			this.receiptText.Lines = (receipt ?? string.Empty).Replace("\r", string.Empty).Split('\n');
+			this.receiptError.Text = error;
+			this.receiptError.Visible = error != null;
 		}
 
 		private void Exit_Click(object sender, EventArgs e) => this.Close();

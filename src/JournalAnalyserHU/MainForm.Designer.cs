@@ -9,6 +9,9 @@ namespace Telbetec.JournalAnalyserHU
 		private System.Windows.Forms.ToolStripMenuItem openFolderMenu;
 		private System.Windows.Forms.ToolStripSeparator fileSeparator;
 		private System.Windows.Forms.ToolStripMenuItem exitMenu;
+		private System.Windows.Forms.ToolStripMenuItem searchMenu;
+		private System.Windows.Forms.ToolStripMenuItem searchDlgMenu;
+		private System.Windows.Forms.ToolStripMenuItem findNextMenu;
 		private System.Windows.Forms.ToolStripMenuItem helpMenu;
 		private System.Windows.Forms.ToolStripMenuItem aboutMenu;
 		private System.Windows.Forms.SplitContainer mainSplit;
@@ -55,6 +58,9 @@ namespace Telbetec.JournalAnalyserHU
 			this.openFolderMenu = new System.Windows.Forms.ToolStripMenuItem();
 			this.fileSeparator = new System.Windows.Forms.ToolStripSeparator();
 			this.exitMenu = new System.Windows.Forms.ToolStripMenuItem();
+			this.searchMenu = new System.Windows.Forms.ToolStripMenuItem();
+			this.searchDlgMenu = new System.Windows.Forms.ToolStripMenuItem();
+			this.findNextMenu = new System.Windows.Forms.ToolStripMenuItem();
 			this.helpMenu = new System.Windows.Forms.ToolStripMenuItem();
 			this.aboutMenu = new System.Windows.Forms.ToolStripMenuItem();
 			this.mainSplit = new System.Windows.Forms.SplitContainer();
@@ -94,6 +100,7 @@ namespace Telbetec.JournalAnalyserHU
 			// 
 			this.menu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
 			this.fileMenu,
+			this.searchMenu,
 			this.helpMenu});
 			this.menu.Location = new System.Drawing.Point(0, 0);
 			this.menu.Name = "menu";
@@ -136,6 +143,32 @@ namespace Telbetec.JournalAnalyserHU
 			this.exitMenu.Size = new System.Drawing.Size(180, 22);
 			this.exitMenu.Text = "E&xit";
 			this.exitMenu.Click += new System.EventHandler(this.Exit_Click);
+			// 
+			// searchMenu
+			// 
+			this.searchMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+			this.searchDlgMenu,
+			this.findNextMenu});
+			this.searchMenu.Enabled = false;
+			this.searchMenu.Name = "searchMenu";
+			this.searchMenu.Size = new System.Drawing.Size(54, 20);
+			this.searchMenu.Text = "&Search";
+			// 
+			// searchDlgMenu
+			// 
+			this.searchDlgMenu.Name = "searchDlgMenu";
+			this.searchDlgMenu.ShortcutKeys = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.F;
+			this.searchDlgMenu.Size = new System.Drawing.Size(180, 22);
+			this.searchDlgMenu.Text = "&Search...";
+			this.searchDlgMenu.Click += new System.EventHandler(this.SearchDlg_Click);
+			// 
+			// findNextMenu
+			// 
+			this.findNextMenu.Name = "findNextMenu";
+			this.findNextMenu.ShortcutKeys = System.Windows.Forms.Keys.F3;
+			this.findNextMenu.Size = new System.Drawing.Size(180, 22);
+			this.findNextMenu.Text = "Find &next";
+			this.findNextMenu.Click += new System.EventHandler(this.FindNext_Click);
 			// 
 			// helpMenu
 			// 

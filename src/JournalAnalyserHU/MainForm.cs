@@ -29,6 +29,13 @@ namespace Telbetec.JournalAnalyserHU
 		/// </summary>
 		private IList<IJrnItemsList> documents;
 
+		/// <summary>
+		/// The search asked last, and the document and item row where it matched last.
+		/// </summary>
+		private SearchDlg search;
+		private int foundDocument;
+		private int foundPosition;
+
 		public MainForm(string[] paths)
 		{
 			this.InitializeComponent();
@@ -176,6 +183,63 @@ namespace Telbetec.JournalAnalyserHU
 			progress.Finished();
 			this.documents = journal.GetList();
 			Fill(this.documentList, this.documents);
+			this.searchMenu.Enabled = true;
+			// A new search starts at the date range of the journals loaded by now.
+			this.search?.Dispose();
+			this.search = null;
+		}
+
+		/// <summary>
+		/// Asks for a search and runs it from the selected document on, unless it is empty.
+		/// </summary>
+		internal void Search()
+		{
+			if (this.search == null)
+			{
+				this.search = new SearchDlg();
+			}
+			if ((this.search.ShowDialog(this) == DialogResult.OK) && !this.search.EmptyValue)
+			{
+				this.foundDocument = Math.Max(this.documentList.CurrentRow?.Index ?? 0, 0);
+				this.foundPosition = -1;
+				this.FindNext();
+			}
+		}
+
+		/// <summary>
+		/// Selects the next match of the search: a further item row of the document found last, or
+		/// the first match of a following document.
+		/// </summary>
+		internal void FindNext()
+		{
+			if ((this.search == null) || this.search.EmptyValue)
+			{
+				return;
+			}
+			var start = this.foundPosition + 1;
+			for (var index = this.foundDocument; index < this.documents.Count; index++, start = 0)
+			{
+				// Only the document found last is already known to match the search.
+				if ((start == 0) && !this.documents[index].Contains(this.search))
+				{
+					continue;
+				}
+				var position = this.documents[index].GetPosition(this.search, start);
+				if (position < 0)
+				{
+					continue;
+				}
+				this.foundDocument = index;
+				this.foundPosition = position;
+				this.documentList.CurrentCell = this.documentList.Rows[index].Cells[0];
+				if (position < this.itemsGrid.Rows.Count)
+				{
+					this.itemsGrid.CurrentCell = this.itemsGrid.Rows[position].Cells[0];
+					this.dataTabs.SelectedTab = this.ItemsTab;
+				}
+				return;
+			}
+			_ = MessageBox.Show(this, MyLang.ValueNotFound, MyLang.SearchDlg, MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 
 		private void MainForm_Shown(object sender, EventArgs e)
@@ -261,6 +325,10 @@ namespace Telbetec.JournalAnalyserHU
 			this.receiptError.Text = error;
 			this.receiptError.Visible = error != null;
 		}
+
+		private void SearchDlg_Click(object sender, EventArgs e) => this.Search();
+
+		private void FindNext_Click(object sender, EventArgs e) => this.FindNext();
 
 		private void Exit_Click(object sender, EventArgs e) => this.Close();
 

@@ -196,6 +196,10 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
             return data.AsReadOnly();
         }
 
+        public static DateTime? MinDate => JrnItem.MinDate;
+
+        public static DateTime? MaxDate => JrnItem.MaxDate;
+
         #endregion
 
         #region currency helpers
@@ -1043,8 +1047,8 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                 }
                 // The amount filter compares raw XML text, not formatted numbers. For a value such
                 // as "1500 (-2)", only the space-separated tokens "1500" and "(-2)" can match.
-                if(!string.IsNullOrEmpty(searchValue.Amount) && !string.IsNullOrEmpty(IntAmountVal)) {
-                    if(IntAmountVal.Contains(" ")) {
+                if(!string.IsNullOrEmpty(searchValue.Amount)) {
+                    if(IntAmountVal != null && IntAmountVal.Contains(" ")) {
                         string[] list = IntAmountVal.Split(' ');
                         bool found = false;
                         foreach(string num in list) {

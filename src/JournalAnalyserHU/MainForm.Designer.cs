@@ -7,6 +7,7 @@ namespace Telbetec.JournalAnalyserHU
 		private System.Windows.Forms.ToolStripMenuItem fileMenu;
 		private System.Windows.Forms.ToolStripMenuItem openFilesMenu;
 		private System.Windows.Forms.ToolStripMenuItem openFolderMenu;
+		private System.Windows.Forms.ToolStripMenuItem exportMenu;
 		private System.Windows.Forms.ToolStripSeparator fileSeparator;
 		private System.Windows.Forms.ToolStripMenuItem exitMenu;
 		private System.Windows.Forms.ToolStripMenuItem searchMenu;
@@ -56,6 +57,7 @@ namespace Telbetec.JournalAnalyserHU
 			this.fileMenu = new System.Windows.Forms.ToolStripMenuItem();
 			this.openFilesMenu = new System.Windows.Forms.ToolStripMenuItem();
 			this.openFolderMenu = new System.Windows.Forms.ToolStripMenuItem();
+			this.exportMenu = new System.Windows.Forms.ToolStripMenuItem();
 			this.fileSeparator = new System.Windows.Forms.ToolStripSeparator();
 			this.exitMenu = new System.Windows.Forms.ToolStripMenuItem();
 			this.searchMenu = new System.Windows.Forms.ToolStripMenuItem();
@@ -112,6 +114,7 @@ namespace Telbetec.JournalAnalyserHU
 			this.fileMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
 			this.openFilesMenu,
 			this.openFolderMenu,
+			this.exportMenu,
 			this.fileSeparator,
 			this.exitMenu});
 			this.fileMenu.Name = "fileMenu";
@@ -131,6 +134,14 @@ namespace Telbetec.JournalAnalyserHU
 			this.openFolderMenu.Size = new System.Drawing.Size(180, 22);
 			this.openFolderMenu.Text = "Open &folder...";
 			this.openFolderMenu.Click += new System.EventHandler(this.OpenFolder_Click);
+			// 
+			// exportMenu
+			// 
+			this.exportMenu.Enabled = false;
+			this.exportMenu.Name = "exportMenu";
+			this.exportMenu.Size = new System.Drawing.Size(180, 22);
+			this.exportMenu.Text = "&Export...";
+			this.exportMenu.Click += new System.EventHandler(this.Export_Click);
 			// 
 			// fileSeparator
 			// 

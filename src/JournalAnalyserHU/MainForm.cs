@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Text;
 using System.Windows.Forms;
 using Telbetec.About;
 using Telbetec.FCU_Production;
@@ -183,10 +184,53 @@ namespace Telbetec.JournalAnalyserHU
 			progress.Finished();
 			this.documents = journal.GetList();
 			Fill(this.documentList, this.documents);
+			this.exportMenu.Enabled = true;
 			this.searchMenu.Enabled = true;
 			// A new search starts at the date range of the journals loaded by now.
 			this.search?.Dispose();
 			this.search = null;
+		}
+
+		/// <summary>
+		/// Writes the document list as the window shows it: a header line, then one line for each
+		/// row, the fields separated by tabs. The date column gives two fields, date and time.
+		/// </summary>
+		internal void Export(string fileName)
+		{
+			using (var writer = new StreamWriter(fileName, false, Encoding.UTF8))
+			{
+				var fields = new List<string>();
+				foreach (DataGridViewColumn column in this.documentList.Columns)
+				{
+					if (column.ValueType == typeof(DateTime))
+					{
+						fields.Add(MyLang.Date);
+						fields.Add(MyLang.Time);
+					}
+					else
+					{
+						fields.Add(column.HeaderText);
+					}
+				}
+				writer.WriteLine(string.Join("\t", fields));
+				foreach (DataGridViewRow row in this.documentList.Rows)
+				{
+					fields.Clear();
+					foreach (DataGridViewCell cell in row.Cells)
+					{
+						if (cell.Value is DateTime date)
+						{
+							fields.Add(date.ToShortDateString());
+							fields.Add(date.ToLongTimeString());
+						}
+						else
+						{
+							fields.Add(Convert.ToString(cell.Value));
+						}
+					}
+					writer.WriteLine(string.Join("\t", fields));
+				}
+			}
 		}
 
 		/// <summary>
@@ -324,6 +368,18 @@ namespace Telbetec.JournalAnalyserHU
 			this.receiptText.Lines = (receipt ?? string.Empty).Replace("\r", string.Empty).Split('\n');
 			this.receiptError.Text = error;
 			this.receiptError.Visible = error != null;
+		}
+
+		private void Export_Click(object sender, EventArgs e)
+		{
+			using (var dialog = new SaveFileDialog())
+			{
+				dialog.Filter = string.Format("{0} (*.txt)|*.txt", MyLang.ExportFilter);
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					this.Export(dialog.FileName);
+				}
+			}
 		}
 
 		private void SearchDlg_Click(object sender, EventArgs e) => this.Search();

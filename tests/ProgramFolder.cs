@@ -21,6 +21,8 @@ namespace Telbetec.JournalAnalyserHU.Tests
 		internal const string MainCaption = "Naplo elemzo";
 		internal const string OpenFilesText = "Fajlok megnyitasa...";
 		internal const string ItemsTabText = "Tetelek";
+		internal const string GetReceiptExceptionText = "A nyugta szovege nem allithato helyre.";
+		internal const string SurchargeVoidText = "Felar sztorno";
 
 		internal static readonly string Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
@@ -43,6 +45,8 @@ namespace Telbetec.JournalAnalyserHU.Tests
 				"MainCaption=" + MainCaption,
 				"openFilesMenu=" + OpenFilesText,
 				"ItemsTab=" + ItemsTabText,
+				"GetReceiptException=" + GetReceiptExceptionText,
+				"SurchargeVoid=" + SurchargeVoidText,
 			});
 			File.WriteAllText(Path.Combine(Folder, "JournalAnalyserHU.cfg"), "; settings of the tests\n");
 		}

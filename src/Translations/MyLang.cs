@@ -167,7 +167,7 @@ namespace Telbetec.Translations
             Rounding = TranslateStr("Rounding", Rounding);
             ExportFilter = TranslateStr("ExportFilter", ExportFilter);
 
-            GetReceiptException = TranslateStr("GetReceiptException ", GetReceiptException);
+            GetReceiptException = TranslateStr("GetReceiptException", GetReceiptException);
             InvalidXmlData = TranslateStr("InvalidXmlData", InvalidXmlData);
 
             Sale = TranslateStr("Sale", Sale);
@@ -177,7 +177,7 @@ namespace Telbetec.Translations
             NonPolicyDiscount = TranslateStr("NonPolicyDiscount", NonPolicyDiscount);
             NonPolicyDiscountVoid = TranslateStr("NonPolicyDiscountVoid", NonPolicyDiscountVoid);
             Surcharge = TranslateStr("Surcharge", Surcharge);
-            SurchargeVoid = TranslateStr("Surcharge", SurchargeVoid);
+            SurchargeVoid = TranslateStr("SurchargeVoid", SurchargeVoid);
             Repurchase = TranslateStr("Repurchase", Repurchase);
             RepurchaseVoid = TranslateStr("RepurchaseVoid", RepurchaseVoid);
             UnknownItemOperation = TranslateStr("UnknownItemOperation", UnknownItemOperation);

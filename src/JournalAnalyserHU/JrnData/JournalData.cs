@@ -330,7 +330,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
             // Integer division can lose one character. This widens the right side so the whole
             // line still totals lineLength.
             if(2 * separatorCount + 2 * margin + text.Length < lineLength) {
-                separatorCount = lineLength - (margin + separatorCount + text.Length);
+                separatorCount = lineLength - (2 * margin + separatorCount + text.Length);
             }
             sb.Append(rightSeparator, separatorCount).Append(' ', margin).AppendLine();
         }
@@ -3647,7 +3647,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                                     items[i].SetSubtotalPriceAdjust(firstPriceAdjust);
                                     operation = items[i].GetItemOperation();
                                     vatList.Add(items[i].TurnoverGroup);
-                                    totalTemp += StringNumber.SafeParse(items[i].TotalValue);
+                                    totalTemp += StringNumber.SafeParse(items[i].TotalValue, " ", ",");
                                 }
                                 if(found) {
                                     items[index.Value].SetTotalSubtotalAdjustPrice(totalTemp.ToString());
@@ -4021,8 +4021,8 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                                 mainCurrencyPaidValue = payment.foreign.main;
                             } else {
                                 // In euro mode the recalculated amount is printed as given;
-                                // otherwise trailing '0', '.' and ',' characters are cut off.
-                                mainCurrencyPaidValue = payment.foreign.main.TrimEnd(new char[]{'0', '.', ','});
+                                // otherwise a zero fraction such as ",00" is cut off.
+                                mainCurrencyPaidValue = Regex.Replace(payment.foreign.main, "[.,]0+$", string.Empty);
                             }
                             FormatTextJustifyNumber(sb,
                                 foreignDescription,

@@ -163,7 +163,6 @@ namespace Telbetec.JournalAnalyserHU
 			}
 			var journal = new JournalData();
 			var progress = new ProgressDlg(this);
-			progress.ClearAbort();
 			foreach (var file in files)
 			{
 				if (progress.Aborted)
@@ -244,7 +243,7 @@ namespace Telbetec.JournalAnalyserHU
 			}
 			if ((this.search.ShowDialog(this) == DialogResult.OK) && !this.search.EmptyValue)
 			{
-				this.foundDocument = Math.Max(this.documentList.CurrentRow?.Index ?? 0, 0);
+				this.foundDocument = this.documentList.CurrentRow?.Index ?? 0;
 				this.foundPosition = -1;
 				this.FindNext();
 			}

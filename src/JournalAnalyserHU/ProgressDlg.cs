@@ -50,7 +50,7 @@ namespace Telbetec.JournalAnalyserHU
 
 		public void Report(int position)
 		{
-			this.bar.Value = Math.Min(Math.Max(position, 0), this.bar.Maximum);
+			this.bar.Value = Math.Min(position, this.bar.Maximum);
 			// Lets the dialog paint and its button be clicked while the UI thread works.
 			Application.DoEvents();
 		}

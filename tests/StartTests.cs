@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using System.Reflection.Emit;
 using System.Windows.Forms;
 using Telbetec.About;
 using Telbetec.Translations;
@@ -19,8 +21,9 @@ namespace Telbetec.JournalAnalyserHU.Tests
 		}
 
 		[Fact]
-		public void AboutDialogLoadsItsLogoAndMyLangTexts()
+		public void AboutDialogLoadsItsLogoAndMyLangTextsBesideADynamicAssembly()
 		{
+			AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("Dynamic"), AssemblyBuilderAccess.Run);
 			using (var about = new AboutDlg())
 			{
 				about.Show();

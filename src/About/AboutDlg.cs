@@ -173,8 +173,18 @@ namespace Telbetec.About
 			{
 				return true;
 			}
-			// GetExportedTypes can throw for assemblies whose dependencies fail to load.
-			foreach (var type in assembly.GetExportedTypes())
+			// GetExportedTypes throws for dynamic assemblies and for assemblies whose dependencies
+			// fail to load; such an assembly is not taken for a system library.
+			Type[] types;
+			try
+			{
+				types = assembly.GetExportedTypes();
+			}
+			catch
+			{
+				return false;
+			}
+			foreach (var type in types)
 			{
 				if ((type.Namespace != null) && type.Namespace.StartsWith("System"))
 				{

@@ -31,7 +31,22 @@ namespace Telbetec.JournalAnalyserHU.Tests
 			Assert.True(StringNumber.SafeParse("-5") < StringNumber.SafeParse("3"));
 			Assert.True(StringNumber.SafeParse("-10") < StringNumber.SafeParse("-9"));
 			Assert.Equal(StringNumber.SafeParse("0012" + point + "50"), StringNumber.SafeParse("12" + point + "5"));
+			Assert.Equal(StringNumber.SafeParse("0012" + point + "50").GetHashCode(), StringNumber.SafeParse("12" + point + "5").GetHashCode());
 			Assert.Throws<ArgumentException>(() => StringNumber.Compare(StringNumber.NaN, StringNumber.Zero));
+		}
+
+		[Fact]
+		public void FractionsThatSumToAWholeAndEqualMagnitudesGiveWholesAndZero()
+		{
+			var half = StringNumber.SafeParse("0" + point + "5");
+			Assert.Equal(StringNumber.SafeParse("1"), half + half);
+			var difference = StringNumber.SafeParse("1" + point + "5") - StringNumber.SafeParse("1" + point + "5");
+			Assert.True(difference.IsZero);
+			Assert.Equal(0, difference.Sign);
+			Assert.Equal(StringNumber.Zero, difference);
+			var minusFive = StringNumber.SafeParse("-5");
+			Assert.Equal(StringNumber.Zero, minusFive - minusFive);
+			Assert.False(minusFive - minusFive < StringNumber.Zero);
 		}
 	}
 }

@@ -246,8 +246,8 @@ namespace Telbetec.Utils
 					fracA += new String('0', fracB.Length - fracA.Length);
 				// The fraction is added first so that its carry flows into the units digit. For
 				// example, .7 + .5 gives "2" with the carry set, and the carry then adds 1 to the
-				// whole part.
-				frac = AddStringWholeNumbers(fracA, fracB, ref overflow);
+				// whole part. Trailing zeros are dropped as Normalize drops them, so .5 + .5 gives 1.
+				frac = AddStringWholeNumbers(fracA, fracB, ref overflow).TrimEnd('0');
 			}
 
 			// Добавляем целые части.
@@ -400,7 +400,8 @@ namespace Telbetec.Utils
 			String result;
 			// The larger magnitude is always placed first, so the digit subtraction below never
 			// ends with a borrow out of the top digit.
-			if (CompareStringNumbers(a, b) < 0)
+			int comparison = CompareStringNumbers(a, b);
+			if (comparison < 0)
 			{
 				// Swapping the operands flips the sign. For example, 3 - 5 becomes -(5 - 3) = -2.
 				result = SubtractStringNumbers(b, a, ref decimalSeparator);
@@ -411,8 +412,9 @@ namespace Telbetec.Utils
 			else
 			{
 				result = SubtractStringNumbers(a, b, ref decimalSeparator);
-				// Результат имеет такой же знак, как базовый объект
-				negative = a.IsNegative;
+				// Результат имеет такой же знак, как базовый объект; equal magnitudes give a
+				// positive zero
+				negative = a.IsNegative && comparison > 0;
 			}
 			return result;
 		}
@@ -455,8 +457,9 @@ namespace Telbetec.Utils
 					fracA += new String('0', fracB.Length - fracA.Length);
 				// Any borrow left by the fraction is passed on through overflow into the lowest
 				// whole digit. For example, 1.2 - 0.5 gives a fraction of "7" with a borrow, which
-				// leaves a whole part of "0".
-				frac = SubtractStringWholeNumbers(fracA, fracB, ref overflow);
+				// leaves a whole part of "0". Trailing zeros are dropped as Normalize drops them, so
+				// 1.5 - 1.5 gives 0.
+				frac = SubtractStringWholeNumbers(fracA, fracB, ref overflow).TrimEnd('0');
 			}
 
 			// Вычитаем целые части с учетом заема из дробной части
@@ -949,9 +952,9 @@ namespace Telbetec.Utils
 		{
 			// Так как это - примитивный тип, ошибок разбора здесь быть не может
 			text = number.ToString();
-			// This normalized form keeps digits only. Math.Abs throws an overflow exception for
-			// long.MinValue.
-			normalized = Math.Abs(number).ToString();
+			// This normalized form keeps digits only. The magnitude is taken as a decimal, which
+			// also holds that of long.MinValue.
+			normalized = Math.Abs((decimal)number).ToString();
 			usedDecimalSeparator = null;
 			isZero = number == 0;
 			isInvalid = false;
@@ -1092,10 +1095,9 @@ namespace Telbetec.Utils
 		{
 			// Мы должны переопределить "GetHashCode ()", когда "Equals" переопределен
 			if (text == null) return base.GetHashCode();
-			// The hash is taken from the raw text, while Equals compares the normalized value.
-			// Equal values written differently, such as "1.10" and "1.1", can therefore hash
-			// differently.
-			return text.GetHashCode();
+			// The hash is taken from the signed normalized value that Equals compares, so equal
+			// values written differently, such as "1.10" and "1.1", hash alike.
+			return Normalized.GetHashCode();
 		}
 
 		public bool Equals(StringNumber other)

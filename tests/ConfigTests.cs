@@ -7,16 +7,19 @@ namespace Telbetec.JournalAnalyserHU.Tests
 	public class ConfigTests : ProgramFolder
 	{
 		[Fact]
-		public void MyCfgSkipsCommentsAndShortKeysIgnoresKeyCaseAndExpandsPaths()
+		public void MyCfgSkipsCommentsIgnoresKeyCaseAndExpandsPaths()
 		{
-			var path = WriteFile("a.cfg", "; Hidden=1\n#Other=2\na=3\nFolder=%cfgfile%/journals\nName= spaced \n");
+			var path = WriteFile("a.cfg", "; Hidden=1\n#Other=2\na=3\nFolder=%cfgfile%/journals\nShortcut=%cfg%/journals\nRelative=journals\nName= spaced \n");
 			var cfg = new MyCfg(path);
 			Assert.False(cfg.Contains("; Hidden"));
 			Assert.False(cfg.Contains("#Other"));
-			Assert.False(cfg.Contains("a"));
+			Assert.Equal("3", cfg["A"]);
 			Assert.Equal(" spaced ", cfg["NAME"]);
 			Assert.Null(cfg["missing"]);
-			Assert.Equal(Path.Combine(Path.GetDirectoryName(path), "journals"), cfg.GetPath("folder"));
+			var journals = Path.Combine(Path.GetDirectoryName(path), "journals");
+			Assert.Equal(journals, cfg.GetPath("folder"));
+			Assert.Equal(journals, cfg.GetPath("shortcut"));
+			Assert.Equal(journals, cfg.GetPath("relative", MyCfg.ePathMode.CfgPath));
 			Assert.Equal(Path.GetTempPath(), cfg.GetPath("missing", MyCfg.ePathMode.Default, MyCfg.ePathMode.TempPath));
 		}
 

@@ -135,8 +135,9 @@ namespace Telbetec.Utils
         {
             SInitPath();
             // Registered per call because cfgPath differs between instances and the expansion
-            // table is shared.
+            // table is shared. The CfgPath token that SetPath writes expands to the same folder.
             AdvEnviroment.SetPathExpand("%cfgfile%", this.cfgPath);
+            AdvEnviroment.SetPathExpand(GetFolderShortcut(ePathMode.CfgPath), this.cfgPath);
         }
 
         protected virtual FileStream NewReadFile()
@@ -206,10 +207,10 @@ namespace Telbetec.Utils
                 if (!(input.StartsWith(";") || input.StartsWith("#")))
                 {
                     int index = input.IndexOf('=');
-                    // The equals sign must be at index 2 or later, so keys of one or two
-                    // characters are ignored; with "ab=1" index is 2 and the key is "ab".
+                    // The equals sign must not come first, so a key has at least one character;
+                    // with "a=1" index is 1 and the key is "a".
                     // Surrounding spaces are kept in key and value.
-                    if (index > 1)
+                    if (index > 0)
                     {
                         key = input.Substring(0, index);
                         data = input.Substring(index + 1);
@@ -268,14 +269,14 @@ namespace Telbetec.Utils
                 {
                     InitPath();
                     path = AdvEnviroment.ExpandPath(path);
-                    // A relative value is joined to the folder for relativePath; CfgPath and Null
-                    // give no folder here.
-                    return Path.IsPathRooted(path) ? path : Path.Combine(GetFolder(relativePath), path);
+                    // A relative value is joined to the folder for relativePath, CfgPath to the
+                    // file's own folder; Null gives no folder here.
+                    return Path.IsPathRooted(path) ? path : Path.Combine(relativePath == ePathMode.CfgPath ? cfgPath : GetFolder(relativePath), path);
                 }
             }
 
-            // Missing or empty values fall back to the unknownPath folder; only this branch maps
-            // CfgPath to the file's own folder.
+            // Missing or empty values fall back to the unknownPath folder; CfgPath maps to the
+            // file's own folder here too.
             return unknownPath == ePathMode.CfgPath ? cfgPath : GetFolder(unknownPath);
         }
 

@@ -103,7 +103,7 @@ namespace Telbetec.JournalAnalyserHU.Tests
 		public void DayOpeningsPrintTheOpeningCashOrTakeTheFollowingDocumentsPositions()
 		{
 			var lines = Receipt(SampleV2, "08:00:00");
-			Assert.Equal(new[] { "------  NAPNYITÁS  ------", "", "NYITÓ PÉNZKÉSZLET ADATAI", "", "KÉSZPÉNZ              20 000" }, lines.Take(5));
+			Assert.Equal(new[] { "------  NAPNYITÁS  ------", "", "0002", "", "NYITÓ PÉNZKÉSZLET ADATAI", "", "KÉSZPÉNZ              20 000" }, lines.Take(7));
 
 			var opening = Document(SampleV1, "08:00:00");
 			Assert.Equal(eJrnItemType.OpenDay, opening.Type);

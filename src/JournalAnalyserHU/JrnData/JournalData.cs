@@ -471,8 +471,8 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
             } else {
                 line = text.Substring(0, splitIndex).Trim();
             }
-            // Removes as many characters as the returned line holds.
-            text = text.Remove(0, line.Length).Trim();
+            // Removes the returned line and the white space that the trimming dropped before it.
+            text = text.Remove(0, text.IndexOf(line, StringComparison.Ordinal) + line.Length).Trim();
             return line;
         }
 
@@ -1637,6 +1637,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                                 break;
                             case(openDayNumber):
                                 details = new OpenDayDetails(BaseDetails, child.InnerText);
+                                printedElements[openDayNumber] = child.InnerText;
                                 break;
                             case(additionalReceiptInformationsElementName):
                                 string tagName;

@@ -31,6 +31,7 @@ namespace Telbetec.FCU_Production
             }
 
             timer = new System.Timers.Timer(time);
+            timer.AutoReset = false;
             timer.Elapsed += Elapsed;
             this.method = method;
             this.control = control;
@@ -46,8 +47,7 @@ namespace Telbetec.FCU_Production
         {
             // BeginInvoke throws if the control's handle is not yet created or already destroyed.
             control.BeginInvoke(method);
-            // Disposing after the first tick is what makes this one-shot even though AutoReset is
-            // left at true.
+            // AutoReset is off, so the timer ticks once even when BeginInvoke throws.
             timer.Dispose();
         }
     }

@@ -75,7 +75,7 @@ namespace Telbetec.Utils
 			groupSeparator = ninf.NumberGroupSeparator;
 		}
 
-		static private Char? GetGetFirstCharOrNull(String text)
+		static private Char? GetFirstCharOrNull(String text)
 		{
 			// Если строка пустая - возвращаем пустой символ
 			if (String.IsNullOrEmpty(text)) return null;
@@ -177,7 +177,7 @@ namespace Telbetec.Utils
 			String result;
 
 			// Используем текущий разделитель дробной части
-			Char? decimalSeparator = GetGetFirstCharOrNull(DecimalSeparators);
+			Char? decimalSeparator = GetFirstCharOrNull(DecimalSeparators);
 
 			// Определим результат в зависимости от знаков аргументов
 			if (a.IsNegative && !b.IsNegative)
@@ -360,7 +360,7 @@ namespace Telbetec.Utils
 			String result;
 
 			// Используем текущий разделитель дробной части
-			Char? decimalSeparator = GetGetFirstCharOrNull(DecimalSeparators);
+			Char? decimalSeparator = GetFirstCharOrNull(DecimalSeparators);
 
 			// Определяем результат в зависимости от знаков аргументов
 			if (a.IsNegative && !b.IsNegative)
@@ -789,7 +789,7 @@ namespace Telbetec.Utils
       if (String.Equals(tmp, Zero.text)) return Zero;
 
       // Сначала получим текущий разделитель дробной части.
-      Char? usedDecimalSeparator = GetGetFirstCharOrNull(decimalSeparators);
+      Char? usedDecimalSeparator = GetFirstCharOrNull(decimalSeparators);
 
       // Тест для значения отрицательно (проверяя здесь - это
       // быстрее с предварительной нормализацией применяется.

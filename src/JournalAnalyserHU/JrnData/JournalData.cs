@@ -3178,12 +3178,12 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                 if(string.IsNullOrEmpty(txt)) {
                     return;
                 }
-                string name2;
+                string label;
                 string value;
                 // A value "label: text" prints as two left-aligned lines, the label and then the
                 // trimmed text.
-                if(SplitAfterCharacter(txt, ':', out name2, out value)) {
-                    FormatTextToLeft(sb, name2, true);
+                if(SplitAfterCharacter(txt, ':', out label, out value)) {
+                    FormatTextToLeft(sb, label, true);
                     FormatTextToLeft(sb, value?.Trim(), true);
                 } else {
                     FormatTextToLeft(sb, txt, true);
@@ -3224,7 +3224,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
             // <VC>...</VC> - Tax
             private const string turnoverGroupElementName = "VC";
             // <IU>...</IU> - Unit
-            private const string uintNameElementName = "IU";
+            private const string unitNameElementName = "IU";
             // <TY>...</TY> - (s)sztornó/ ksztornó jelölés
             private const string typeAndOperationElementName = "TY";
 
@@ -3604,10 +3604,10 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                             // GetZqqNumber returns null when no number ends the value, and Trim
                             // then throws. Such a ZQQ therefore fails the whole receipt
                             // constructor.
-                            string vat = GetZqqNumber(ref tagValue).Trim();
+                            string subtotalAmount = GetZqqNumber(ref tagValue).Trim();
                             // The subtotal is stored as a finished justified line, and repeated
                             // subtotals at the same index are joined by '\n'.
-                            tagValue = FormatTextJustify(tagValue.Trim(), vat).TrimEnd();
+                            tagValue = FormatTextJustify(tagValue.Trim(), subtotalAmount).TrimEnd();
                             // index.Value throws when the tag carries no number, so SBTL and RDST
                             // must always be written as name plus index, e.g. "SBTL3=...".
                             if(subtotalList.ContainsKey(index.Value)) {
@@ -3624,7 +3624,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                                 // find all adjustments following the subtotal
                                 ReceiptItem.eItemOperationFlags? operation = null;
                                 List<string> vatList = new List<string>(6);
-                                StringNumber totalTemp = StringNumber.Zero;
+                                StringNumber adjustmentTotal = StringNumber.Zero;
 
                                 bool found = false;
                                 int i;
@@ -3648,10 +3648,10 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                                     items[i].SetSubtotalPriceAdjust(firstPriceAdjust);
                                     operation = items[i].GetItemOperation();
                                     vatList.Add(items[i].TurnoverGroup);
-                                    totalTemp += StringNumber.SafeParse(items[i].TotalValue, " ", ",");
+                                    adjustmentTotal += StringNumber.SafeParse(items[i].TotalValue, " ", ",");
                                 }
                                 if(found) {
-                                    items[index.Value].SetTotalSubtotalAdjustPrice(totalTemp.ToString());
+                                    items[index.Value].SetTotalSubtotalAdjustPrice(adjustmentTotal.ToString());
                                 }
                             }
                             break;
@@ -3672,9 +3672,9 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                             string second = tagValue;
                             // A '/' is required only for the exchange-rate tag, whose unit looks
                             // like "Ft/EUR".
-                            string temp2 = GetZqqCurrencyText(ref second, string.Equals(tagName, exchangeForeignRateZqqIdentifier));
+                            string currency = GetZqqCurrencyText(ref second, string.Equals(tagName, exchangeForeignRateZqqIdentifier));
                             string val = GetZqqNumber(ref second);
-                            paymentList.Add(new PaymentValue(second, val, temp2));
+                            paymentList.Add(new PaymentValue(second, val, currency));
 
                             break;
                         // print like: 'name' 'number'
@@ -3685,12 +3685,12 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                             // PTCFC holds two amount/currency pairs. The last pair becomes the
                             // right column, and the earlier pair is folded into the label.
                             second = tagValue;
-                            string temp1 = GetZqqCurrencyText( ref second, false);
+                            currency = GetZqqCurrencyText( ref second, false);
                             val = GetZqqNumber(ref second);
 
-                            string temp22 = GetZqqCurrencyText(ref second, false);
-                            string val2 = GetZqqNumber(ref second);
-                            paymentList.Add(new PaymentValue(string.Format("{0} {1} {2}", second, val2, temp22), val, temp1));
+                            string labelCurrency = GetZqqCurrencyText(ref second, false);
+                            string labelValue = GetZqqNumber(ref second);
+                            paymentList.Add(new PaymentValue(string.Format("{0} {1} {2}", second, labelValue, labelCurrency), val, currency));
                             break;
                         // print one line
                         case(creditCardNumberZqqIdentifier):
@@ -4128,7 +4128,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                 private const eItemOperationFlags priceAjustFlags = eItemOperationFlags.Surcharge|
                     eItemOperationFlags.PolicyDiscount|eItemOperationFlags.NonPolicyDiscount;
 
-                private IMainCurrency mc;
+                private IMainCurrency mainCurrency;
                 private eXmlVersion xmlVersion;
 
                 private string itemNameFirstLine;
@@ -4142,12 +4142,12 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                 /// A non-voided item starts as Sale in schema version 1. In version 2 it starts
                 /// NotSet until TY arrives.
                 /// </summary>
-                public ReceiptItem(bool voided, IMainCurrency mc, eXmlVersion xmlVersion) {
+                public ReceiptItem(bool voided, IMainCurrency mainCurrency, eXmlVersion xmlVersion) {
                     subtotalAdjustmentSummaryPrice = null;
                     itemNameFirstLine = null;
                     itemNameSecondLine = null;
                     this.xmlVersion = xmlVersion;
-                    this.mc = mc;
+                    this.mainCurrency = mainCurrency;
                     this.typeFlag = eItemTypeFlags.Item;
                     if(voided) {
                         operationFlags = eItemOperationFlags.Void;
@@ -4254,7 +4254,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                         case (turnoverGroupElementName):
                             TurnoverGroup = value;
                             break;
-                        case (uintNameElementName):
+                        case (unitNameElementName):
                             UnitName = value;
                             break;
                         case (typeAndOperationElementName):
@@ -4279,7 +4279,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                             return TotalValue != null;
                         case (turnoverGroupElementName):
                             return TurnoverGroup != null;
-                        case (uintNameElementName):
+                        case (unitNameElementName):
                             return UnitName != null;
                         case (typeAndOperationElementName):
                             return operationFlags != eItemOperationFlags.NotSet;
@@ -4509,9 +4509,9 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                     if(NoPriceAdjustment()) {
                         AppendItemTurnOverGroup(receiptLines);
                         if(string.IsNullOrEmpty(UnitName)) {
-                            receiptLines.Append(string.Format("   {0} x {1} {2}", Quantity, UnitPrice, mc.Name));
+                            receiptLines.Append(string.Format("   {0} x {1} {2}", Quantity, UnitPrice, mainCurrency.Name));
                         } else {
-                            receiptLines.Append(string.Format("   {0} {1} x {2} {3}/{4}", Quantity, UnitName, UnitPrice, mc.Name, UnitName));
+                            receiptLines.Append(string.Format("   {0} {1} x {2} {3}/{4}", Quantity, UnitName, UnitPrice, mainCurrency.Name, UnitName));
                         }
                     } else {
                         AppendPriceAdjustTurnOverGroup(receiptLines);
@@ -4945,11 +4945,11 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
             }
 
             protected override void GetReceiptNumber(StringBuilder sb) {
-                string t = GetFullReceiptNumber();
-                if(string.IsNullOrEmpty( t)) {
+                string receiptNumber = GetFullReceiptNumber();
+                if(string.IsNullOrEmpty( receiptNumber)) {
                     FormatTextJustify(sb, receiptDocumentNumberText, "??????", true);
                 } else {
-                    FormatTextJustify(sb, receiptDocumentNumberText, t, true);
+                    FormatTextJustify(sb, receiptDocumentNumberText, receiptNumber, true);
                 }
             }
 
@@ -4961,8 +4961,8 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
             #region private classes VoidReceiptItem
 
             protected class VoidReceiptItem : ReceiptItem {
-                public VoidReceiptItem(bool voided, IMainCurrency mc, eXmlVersion xmlVersion)
-                    : base(voided, mc, xmlVersion) {
+                public VoidReceiptItem(bool voided, IMainCurrency mainCurrency, eXmlVersion xmlVersion)
+                    : base(voided, mainCurrency, xmlVersion) {
                 }
 
                 protected override eItemOperationFlags GetOperationDisplayFlags() {
@@ -5170,8 +5170,8 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
             /// Removes CIKK flag (repurchase) value to  print 'VSSZÁRU' or 'VISSZAVÉTEL'
             /// </summary>
             private class RefundReceiptItem : ReceiptItem {
-                public RefundReceiptItem(bool voided, IMainCurrency mc, eXmlVersion xmlVersion)
-                    : base(voided, mc, xmlVersion) {
+                public RefundReceiptItem(bool voided, IMainCurrency mainCurrency, eXmlVersion xmlVersion)
+                    : base(voided, mainCurrency, xmlVersion) {
                 }
 
                 protected override eItemOperationFlags GetOperationDisplayFlags() {

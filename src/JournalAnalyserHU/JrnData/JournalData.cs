@@ -1665,8 +1665,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
 
             private void ProcessDrawerCurrencyStateValues(XmlNode drawerStateNode) {
                 foreach(XmlNode child in drawerStateNode) {
-                    string tagName = child.Name;
-                    switch(tagName) {
+                    switch(child.Name) {
                         case (drawerMainCurrencyState):
                             string value = FormatNumber(child.InnerText);
                             // Dictionary.Add throws on a second FE1 in the same record, which
@@ -1754,8 +1753,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                 int index = 0;
 
                 foreach(XmlNode child in drawerPaymentList) {
-                    string childName = child.Name;
-                    switch(childName) {
+                    switch(child.Name) {
                         case(drawerPaymentTypeValueElementName):
                             // Index counts values only, so keys run "FE3-1", "FE3-2" and so on. A
                             // name without a following value, or a value without a name, is listed
@@ -2056,8 +2054,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
 
             private void ProcessXmlData(XmlNode source) {
                 foreach(XmlNode child in source) {
-                    string name = child.Name;
-                    switch(name) {
+                    switch(child.Name) {
                         case (drawerInitialState):
                             ProcessDrawerCurrencyStateValues(drawerInitialState, MyLang.DrawerInitialStatePrefix, child);
                             break;
@@ -2096,8 +2093,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
 
             private void ProcessDrawerCurrencyStateValues(string codePrefix, string dataPrefix, XmlNode drawerStateNode) {
                 foreach(XmlNode child in drawerStateNode) {
-                    string name = child.Name;
-                    switch(name) {
+                    switch(child.Name) {
                         case (drawerMainCurrencyState):
                             string value = FormatNumber(child.InnerText);
                             printedElements.Add(string.Format("{0}-{1}", codePrefix, drawerMainCurrencyState),
@@ -2156,8 +2152,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                 int index = 0;
 
                 foreach(XmlNode child in drawerPaymentList) {
-                    string childName = child.Name;
-                    switch(childName) {
+                    switch(child.Name) {
                         case (drawerPaymentTypeValueElementName):
                             index++;
                             if(string.IsNullOrEmpty(tenderName)) {
@@ -2264,7 +2259,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                         AddSeparator(sb);
                         addSeparator = false;
                     }
-                    PrintNumberValue(sb, drawerTotalExpensesCode, ref addSeparator); ;
+                    PrintNumberValue(sb, drawerTotalExpensesCode, ref addSeparator);
 
                     if(addSeparator) {
                         sb.AppendLine();
@@ -2937,8 +2932,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
 
             private void ProcessDrawerCurrencyStateValues(XmlNode drawerStateNode) {
                 foreach(XmlNode child in drawerStateNode) {
-                    string name = child.Name;
-                    switch(name) {
+                    switch(child.Name) {
                         case (drawerMainCurrencyState):
                             string value = FormatNumber(child.InnerText);
                             printedElements.Add(drawerMainCurrencyState,
@@ -3007,8 +3001,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                 int index = 0;
 
                 foreach(XmlNode child in drawerPaymentList) {
-                    string name = child.Name;
-                    switch(name) {
+                    switch(child.Name) {
                         case (drawerPaymentTypeValueElementName):
                             index++;
                             if(string.IsNullOrEmpty(tenderName)) {
@@ -3336,7 +3329,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                 details = new ReceiptDetails();
                 items = new List<ReceiptItem>( 25);
                 data = new List<INamedValue>(25);
-                receiptInfo = new ReceiptInfo(); ;
+                receiptInfo = new ReceiptInfo();
                 
                 details.FileName = fileName;
                 mainCurrencyName = null;
@@ -3557,8 +3550,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                     payment.other = new List<OtherPayment>(10);
                 }
                 foreach(XmlNode child in drawerPaymentList) {
-                    string childName = child.Name;
-                    switch(childName) {
+                    switch(child.Name) {
                         case (drawerPaymentTypeValueElementName):
                             index++;
                             if(string.IsNullOrEmpty(tenderName)) {
@@ -3611,8 +3603,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                             // index.Value throws when the tag carries no number, so SBTL and RDST
                             // must always be written as name plus index, e.g. "SBTL3=...".
                             if(subtotalList.ContainsKey(index.Value)) {
-                                string newValue = string.Format("{0}\n{1}", subtotalList[index.Value], tagValue);
-                                subtotalList[index.Value] = newValue;
+                                subtotalList[index.Value] = string.Format("{0}\n{1}", subtotalList[index.Value], tagValue);
                             } else {
                                 subtotalList.Add(index.Value, tagValue);
                             }
@@ -5277,7 +5268,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                 taxNodesCount = 0;
                 printedElements = new Dictionary<string, string>();
                 receiptLines = new List<string>(128);
-                ProcessData(dataNode, fileName); ;
+                ProcessData(dataNode, fileName);
             }
 
             private void ProcessData(XmlNode dataNode, string fileName) {
@@ -5431,7 +5422,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                 }
                 // The sum is added as a final tax row and becomes the searchable amount, even when
                 // no group value was found.
-                if((object)sum != null) {
+                if(sum != null) {
                     currentItem = new NamedValue();
                     currentItem.Name = MyLang.TaxSum;
                     currentItem.Value = sum.ToString();

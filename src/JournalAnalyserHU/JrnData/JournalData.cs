@@ -1073,10 +1073,10 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
 
             public int GetPosition(ISearchRequest searchValue, int startPosition) {
                 if(searchValue == null) {
-                    return -1;
+                    return notFound;
                 }
                 if(!searchValue.IsInDateLimit(Date)) {
-                    return -1;
+                    return notFound;
                 }
                 return FindItemIndex(searchValue, startPosition);
             }
@@ -1301,9 +1301,9 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                     if(startPosition <= 0) {
                         return 0;
                     }
-                    return -1;
+                    return notFound;
                 }
-                return -1;
+                return notFound;
             }
 
             protected sealed class SimpleItemDetails : ISimpleDetails {
@@ -3812,7 +3812,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
             protected override int FindItemIndex(ISearchRequest searchValue, int startPosition) {
                 if(string.IsNullOrEmpty(searchValue.ItemName)) {
                     if(startPosition > 0) {
-                        return -1;
+                        return notFound;
                     }
                     return startPosition;
                 }
@@ -3832,7 +3832,7 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                         }
                     }
                 }
-                return -1;
+                return notFound;
             }
 
             public override object GetDetails() {
@@ -5499,9 +5499,9 @@ namespace Telbetec.JournalAnalyserHU.JrnData {
                     if(startPosition <= 0) {
                         return 0;
                     }
-                    return -1;
+                    return notFound;
                 }
-                return -1;
+                return notFound;
             }
 
             public override object GetDetails() {

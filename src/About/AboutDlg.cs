@@ -60,10 +60,10 @@ namespace Telbetec.About
 					i++;
 				}
 			}
-			// entryName is reused below as the name of each listed library.
-			var entryName = entry.GetName();
+			// assemblyName is the entry assembly's name here and each listed library's name below.
+			var assemblyName = entry.GetName();
 			this.Format(this.applicationName, MyLang.ApplicationName);
-			this.version.Text = string.Format("{0}: {1}", MyLang.Version, entryName.Version);
+			this.version.Text = string.Format("{0}: {1}", MyLang.Version, assemblyName.Version);
 			var ver = string.Empty;
 			var attributes = entry.GetCustomAttributes(typeof(TargetFrameworkAttribute), false);
 			if ((attributes != null) && (attributes.Length == 1))
@@ -106,11 +106,11 @@ namespace Telbetec.About
 			{
 				return;
 			}
-			var aa = new StringBuilder(128 * (assemblies.Count + missing.Count));
+			var libraryList = new StringBuilder(128 * (assemblies.Count + missing.Count));
 			foreach (var assembly in assemblies)
 			{
-				entryName = assembly.GetName();
-				if (string.IsNullOrEmpty(assembly.ManifestModule.Name) || (entryName.Version == new Version()))
+				assemblyName = assembly.GetName();
+				if (string.IsNullOrEmpty(assembly.ManifestModule.Name) || (assemblyName.Version == new Version()))
 				{
 					continue;
 				}
@@ -120,16 +120,16 @@ namespace Telbetec.About
 					continue;
 				}
 
-				_ = aa.Append(assembly.ManifestModule.Name);
-				_ = aa.Append(" [").Append(MyLang.Version).Append(": ").Append(entryName.Version).AppendLine("]");
+				_ = libraryList.Append(assembly.ManifestModule.Name);
+				_ = libraryList.Append(" [").Append(MyLang.Version).Append(": ").Append(assemblyName.Version).AppendLine("]");
 			}
 			foreach (var name in missing)
 			{
 				// The "!!" prefix marks references that failed to load.
-				_ = aa.Append("!! ").Append(name.Name);
-				_ = aa.Append(" [").Append(MyLang.Version).Append(": ").Append(name.Version).AppendLine("]");
+				_ = libraryList.Append("!! ").Append(name.Name);
+				_ = libraryList.Append(" [").Append(MyLang.Version).Append(": ").Append(name.Version).AppendLine("]");
 			}
-			this.libraries.Text = aa.ToString().Trim();
+			this.libraries.Text = libraryList.ToString().Trim();
 			if (string.IsNullOrEmpty(this.libraries.Text))
 			{
 				return;

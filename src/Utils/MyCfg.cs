@@ -271,13 +271,21 @@ namespace Telbetec.Utils
                     path = AdvEnviroment.ExpandPath(path);
                     // A relative value is joined to the folder for relativePath, CfgPath to the
                     // file's own folder; Null gives no folder here.
-                    return Path.IsPathRooted(path) ? path : Path.Combine(relativePath == ePathMode.CfgPath ? cfgPath : GetFolder(relativePath), path);
+                    return Path.IsPathRooted(path) ? path : Path.Combine(GetFolderFor(relativePath), path);
                 }
             }
 
             // Missing or empty values fall back to the unknownPath folder; CfgPath maps to the
             // file's own folder here too.
-            return unknownPath == ePathMode.CfgPath ? cfgPath : GetFolder(unknownPath);
+            return GetFolderFor(unknownPath);
+        }
+
+        /// <summary>
+        /// The folder for a path mode, with CfgPath mapped to this file's own folder.
+        /// </summary>
+        protected string GetFolderFor(ePathMode type)
+        {
+            return type == ePathMode.CfgPath ? cfgPath : GetFolder(type);
         }
 
         public virtual bool Contains(string key)

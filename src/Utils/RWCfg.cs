@@ -259,15 +259,7 @@ namespace Telbetec.Utils
                 // the first gets its token prefix even when addDescript was false.
                 foreach (var pathMode in relativePathMode)
                 {
-                    string relative;
-                    if (pathMode == ePathMode.CfgPath)
-                    {
-                        relative = cfgPath;
-                    }
-                    else
-                    {
-                        relative = GetFolder(pathMode);
-                    }
+                    string relative = GetFolderFor(pathMode);
 
                     if (!string.IsNullOrEmpty(relative))
                     {
